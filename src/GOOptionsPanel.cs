@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class GOOptionsPanel : MonoBehaviour
+{
+	public Button adsButton;
+
+	public void setNoAdsButton()
+	{
+		Color dark = new Color (0.3f, 0.3f, 0.3f);
+		int howManyTimes = PlayerPrefs.GetInt ("IAPAds");
+		if (howManyTimes == 1) {
+			adsButton.gameObject.SetActive (false);
+		}
+	}
+}

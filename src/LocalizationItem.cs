@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LocalizationItem
+{
+    public string key;
+    public string value;
+}

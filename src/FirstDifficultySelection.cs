@@ -58,6 +58,7 @@ public class FirstDifficultySelection : MonoBehaviour {
     }
 
     public void levelButtonPressed() {
+        if (level == 4) { kidsButtonPressed(); return; }
 		Analytics.CustomEvent ("tutoBasicSelected");
         GameManagerSingleton.instance.level = 1;
 		PlayerPrefs.SetInt ("levelPlayed", 1);

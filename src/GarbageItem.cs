@@ -189,7 +189,7 @@ public class GarbageItem : MonoBehaviour
 		if(gameObject.tag == "coin"){
 			secondTag = gameObject.tag;
 			int typeLength = 0;
-			if(level == 1){
+			if(level == 1 || level == 4){
 				typeLength = garbageType.Length - 1;
 			}else{
 				typeLength = garbageType.Length;

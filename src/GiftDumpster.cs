@@ -161,7 +161,7 @@ public class GiftDumpster : MonoBehaviour
 				PlayerPrefs.SetInt(key, 1);
 				useButton.SetActive(true);
 				useButton.GetComponentInChildren<Text>().text = LocalizationManager.instance.GetLocalizedValue("nice");
-                price.GetComponentInChildren<Text>().text = string.Empty;
+                price.GetComponentInChildren<Text>(true).text = string.Empty;
 
 				Achievement achievement = AchievementSingletonManager.instance.getAchivementFromCostume(model);
                 RewardPopup instance = Instantiate(reward, new Vector3(0, 0, 0), Quaternion.identity);

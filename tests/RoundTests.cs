@@ -1,18 +1,111 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RoundTests
 {
+    static string Cans() => string.Join(",", Engine.SceneObjects.Select(g => g.GetComponent<TrashCan>()).Where(c => c != null)
+        .OrderBy(c => c.transform.position.x).Select(c => c.trashCanType));
+
     [Fact]
-    public void PlayThrowsGarbageAndTheRightCanScores()
+    public void TheDinoThrowsTheLevelsColoursAndTheRightCanScores()
     {
         using (Play play = Play.AfterTutorial())
         {
             play.Do("press Background playButtonPressed");
-            play.Sort(6);
-            Assert.Equal(6, Play.Game.score);
-            Assert.Contains("Score \"6\"", play.Screen());
+            var seen = new HashSet<string>();
+            for (int i = 0; i < 12; i++)
+            {
+                seen.UnionWith(Play.Game.garbageItemsHolder.Select(g => g.tag));
+                play.Sort(1);
+            }
+            Assert.Equal(12, Play.Game.score);
+            Assert.Contains("Score \"12\"", play.Screen());
+            Assert.Subset(new HashSet<string> { "GarbageType1", "GarbageType2", "GarbageType3" }, seen);
+            Assert.True(Play.Game.gameSpeed < -1f, "the game speeds up");
+        }
+    }
+
+    [Fact]
+    public void AWrongCanEndsTheRoundAndRetryStartsACleanOne()
+    {
+        using (Play play = Play.AfterTutorial())
+        {
+            play.Do("press Background playButtonPressed");
+            play.Sort(2);
+            GarbageItem piece = play.NextPiece();
+            play.Do(Play.FrontCan(piece.tag) == null || Play.FrontCan(piece.tag).transform.position.x > 0 ? "swipe left" : "swipe right", "wait 0.2", "swipe down", "wait 2");
+            Assert.True(Play.Game.gameOver);
+            Assert.Contains("GameOverText \"Game over\"", play.Screen());
+            play.Do("press GameOver OnRetryClick", "wait 0.1");
+            Assert.False(Play.Game.gameOver);
+            Assert.Equal(0, Play.Game.score);
+            Assert.DoesNotContain(Engine.SceneObjects, g => g.GetComponent<GarbageItem>() != null);
+        }
+    }
+
+    [Fact]
+    public void PiecesOfOneColourDroppedTogetherScoreACombo()
+    {
+        using (Play play = Play.AfterTutorial())
+        {
+            play.Do("press Background playButtonPressed");
+            GarbageItem first = play.NextPiece();
+            for (int i = 0; i < 30; i++)
+            {
+                List<GarbageItem> pieces = Play.Game.swipeGarbageItems;
+                while (pieces.Count < 2) Engine.Frame();
+                if (pieces.Count > 1 && pieces[1].tag == first.tag && Play.FrontCan(first.tag) != null) break;
+                play.Sort(1);
+                first = play.NextPiece();
+            }
+            int before = Play.Game.score;
+            GarbageItem second = Play.Game.swipeGarbageItems[1];
+            string swipe = Play.FrontCan(first.tag).transform.position.x < 0 ? "swipe left" : "swipe right";
+            play.Do(swipe, "wait 0.2");
+            while (second.transform.position.y >= 2.6f) Engine.Frame();
+            play.Do(swipe, "wait 0.2", "swipe down");
+            string screen = play.Screen();
+            play.Do("wait 0.3");
+            Assert.Equal(before + 5, Play.Game.score);
+            Assert.Contains("EcoText", screen + play.Screen());
+            Assert.Equal(1, Play.Game.comboStreak);
+        }
+    }
+
+    [Fact]
+    public void SwipingTheStripTurnsTheCansAndTheCanInFrontTakesThePiece()
+    {
+        using (Play play = Play.AfterTutorial(2, ("level2Unlocked", 1)))
+        {
+            play.Do("press Background playButtonPressed");
+            Assert.Equal("3,1,2,4", Cans());
+            play.Do("swipe cans right");
+            Assert.Equal("4,3,1,2", Cans());
+            play.Do("swipe cans left", "swipe cans left");
+            Assert.Equal("1,2,4,3", Cans());
+            play.Sort(3);
+            Assert.Equal(3, Play.Game.score);
+        }
+    }
+
+    [Fact]
+    public void TheLevelButtonCyclesTheLevelsAndKeepsTheChoice()
+    {
+        using (Play play = Play.AfterTutorial())
+        {
+            play.Do("press Background optionsButtonPressed");
+            var levels = new List<int>();
+            for (int i = 0; i < 4; i++)
+            {
+                play.Do("press OptionsMenu rightArrowPressed");
+                levels.Add(PlayerPrefs.GetInt(ConstVars.kLevelPlayed));
+            }
+            Assert.Equal(new[] { 2, 3, 4, 1 }, levels);
+            play.Do("press OptionsMenu leftArrowPressed");
+            Assert.Equal(4, PlayerPrefs.GetInt(ConstVars.kLevelPlayed));
+            Assert.Contains("LevelButton \"Easy\"", play.Screen());
         }
     }
 }

@@ -110,13 +110,7 @@ public class GameManagerSingleton : MonoBehaviour
 
     public void RemoveGarbageFromList()
     {
-        // An item can be in both lists: gather them first so each is destroyed once.
-        foreach (GarbageItem item in swipeGarbageItems)
-        {
-            if (!garbageItemsHolder.Contains(item))
-                garbageItemsHolder.Add(item);
-        }
-
+        // Every swipeable item is also in garbageItemsHolder.
         foreach (GarbageItem item in garbageItemsHolder)
         {
             if (item)

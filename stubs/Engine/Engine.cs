@@ -41,9 +41,13 @@ namespace UnityEngine
             sceneIndexByName[name] = index;
         }
 
+        /// <summary>Stand-ins of services that keep state for the running program forget it on a Reset.</summary>
+        public static event Action Resetting;
+
         /// <summary>Forgets every object, coroutine and input: a fresh start of the player.</summary>
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (GameObject g in objects) g.destroyed = true;
             objects.Clear();
             coroutines.Clear();

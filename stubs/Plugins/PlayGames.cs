@@ -39,6 +39,7 @@ namespace GooglePlayGames
         private PlayGamesPlatform()
         {
             localUser = new PlayGamesLocalUser();
+            UnityEngine.Engine.Resetting += () => instance = null;
         }
 
         public static bool DebugLogEnabled { get; set; }

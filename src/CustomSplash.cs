@@ -65,6 +65,7 @@ public class CustomSplash : MonoBehaviour
             if (PlayerPrefs.GetInt(kFirstTimeGame) == 0)
             {
                 startTutoVideo();
+                PlayerPrefs.SetInt(kFirstTimeGame, 1);
             }
             this.gameObject.SetActive(false);
         }

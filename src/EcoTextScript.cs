@@ -44,7 +44,7 @@ public class EcoTextScript : MonoBehaviour {
 
 	public void ShowComboText ()
     {
-        if(!isMuted) {
+        if(!SoundManager.instance.isMuted) {
             showSFX.Play();
         }
 

@@ -109,7 +109,6 @@ public static class Scenes
         sound.With<SoundManager>(s =>
         {
             s.musicSource = Audio(sound.transform, "Music", enabled: false);
-            s.musicSource.loop = true;
             s.gameplayMusic = new AudioClip("GameplayMusic");
             s.gameOverMusic = new AudioClip("GameOverMusic");
             s.buttonSound = Audio(sound.transform, "ButtonSound");

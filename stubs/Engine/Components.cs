@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0));
 
@@ -26,7 +25,7 @@ namespace UnityEngine
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-            => new Sprite(texture.name, rect.width, rect.height) { texture = texture, rect = rect };
+            => new Sprite(texture.name, rect.width, rect.height);
     }
 
     public class Material : Object
@@ -46,9 +45,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         public Material material = new Material();
 
         internal override Component CloneFor(GameObject owner)
@@ -102,7 +99,6 @@ namespace UnityEngine
         public void Play(string stateName) => Run(stateName);
         public void Play(string stateName, int layer) => Run(stateName);
         public void SetTrigger(string name) => Run(name);
-        public void SetBool(string name, bool value) { }
 
         void Run(string name)
         {
@@ -146,7 +142,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public static Camera main
         {
@@ -165,12 +160,6 @@ namespace UnityEngine
             return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2 * orthographicSize) + 0.5f, p.z - c.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
             Vector3 c = transform.position;
@@ -183,8 +172,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float mass = 1f;
-        public float gravityScale = 1f;
-        public bool isKinematic;
         public void AddForce(Vector2 force) { velocity += force * (1f / mass) * Time.fixedDeltaTime; }
     }
 
@@ -271,8 +258,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
 
         /// <summary>Plays when enabled on an active object, as the engine does.</summary>
@@ -281,11 +266,6 @@ namespace UnityEngine
             if (!enabled || !gameObject.activeInHierarchy) return;
             isPlaying = true;
             Engine.Print("sound: " + (clip ? clip.name : name));
-        }
-
-        public void PlayOneShot(AudioClip c)
-        {
-            if (enabled && gameObject.activeInHierarchy) Engine.Print("sound: " + c.name);
         }
 
         public void Stop()

@@ -148,7 +148,6 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in Behaviours()) if (Live(b) && b.started) Call(b, "FixedUpdate");
                 Physics();
             }
-            Input.BeginFrame();
             foreach (MonoBehaviour b in Behaviours()) if (Live(b) && b.started) Call(b, "Update");
             RunCoroutines();
             foreach (Animator a in Components<Animator>()) if (a.enabled && a.gameObject.activeInHierarchy) a.Advance();
@@ -303,7 +302,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name, (Transform)source.transform.CloneFor(null));
             copy.transform.gameObjectValue = copy;
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.activeSelfValue = source.activeSelfValue;
             map[source] = copy;
             map[source.transform] = copy.transform;
@@ -377,7 +375,5 @@ namespace UnityEngine
         /// <summary>The topmost active collider at a world point, for a tap.</summary>
         internal static IEnumerable<Collider2D> CollidersAt(Vector2 point)
             => Components<Collider2D>().Where(c => c.enabled && c.gameObject.activeInHierarchy && c.Contains(point));
-
-        public static T FindObjectOfType<T>() where T : Object => Scene().SelectMany(g => g.components.OfType<T>()).FirstOrDefault(c => c);
     }
 }

@@ -17,13 +17,10 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
-            frameCount++;
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             unscaledTime += dt;
@@ -34,7 +31,6 @@ namespace UnityEngine
         {
             timeScale = 1f;
             deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
-            frameCount = 0;
         }
     }
 
@@ -54,8 +50,8 @@ namespace UnityEngine
     public static class Input
     {
         static readonly List<Touch> touchList = new List<Touch>();
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
-        static readonly HashSet<int> buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>(), buttonsHeld = new HashSet<int>();
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static readonly HashSet<int> buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
         static readonly Queue<Action> next = new Queue<Action>();
 
         public static Vector3 mousePosition { get; private set; }
@@ -65,10 +61,8 @@ namespace UnityEngine
         public static Touch GetTouch(int i) => touchList[i];
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
         public static bool GetKeyUp(KeyCode k) => keysUp.Contains(k);
-        public static bool GetKey(KeyCode k) => keysHeld.Contains(k);
         public static bool GetMouseButtonDown(int b) => buttonsDown.Contains(b);
         public static bool GetMouseButtonUp(int b) => buttonsUp.Contains(b);
-        public static bool GetMouseButton(int b) => buttonsHeld.Contains(b);
 
         /// <summary>Host side: a touch in this frame; the mouse follows it, as on a phone.</summary>
         public static void Touch(Vector2 position, TouchPhase phase)
@@ -76,8 +70,8 @@ namespace UnityEngine
             touchList.Clear();
             touchList.Add(new Touch { fingerId = 0, position = position, phase = phase });
             mousePosition = position;
-            if (phase == TouchPhase.Began) { buttonsDown.Add(0); buttonsHeld.Add(0); }
-            if (phase == TouchPhase.Ended) { buttonsUp.Add(0); buttonsHeld.Remove(0); }
+            if (phase == TouchPhase.Began) buttonsDown.Add(0);
+            if (phase == TouchPhase.Ended) buttonsUp.Add(0);
         }
 
         /// <summary>Host side: the mouse pointer alone.</summary>
@@ -87,11 +81,8 @@ namespace UnityEngine
         public static void PressKey(KeyCode k)
         {
             keysDown.Add(k);
-            keysHeld.Add(k);
-            next.Enqueue(() => { keysHeld.Remove(k); keysUp.Add(k); });
+            next.Enqueue(() => keysUp.Add(k));
         }
-
-        internal static void BeginFrame() { }
 
         internal static void EndFrame()
         {
@@ -108,8 +99,6 @@ namespace UnityEngine
         {
             EndFrame();
             EndFrame();
-            keysHeld.Clear();
-            buttonsHeld.Clear();
             acceleration = Vector3.zero;
             mousePosition = Vector3.zero;
         }
@@ -121,7 +110,6 @@ namespace UnityEngine
         public static int width = 750;
         public static int height = 1334;
         public static int sleepTimeout;
-        public static float dpi = 326;
     }
 
     public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, OSXPlayer, WindowsPlayer }
@@ -193,7 +181,6 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) => Engine.Print("open url: " + url);
-        public static void Quit() => Engine.Print("quit");
     }
 
     /// <summary>Kept in a file under persistentDataPath, written at each change, so a second start sees it.</summary>
@@ -214,8 +201,7 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (File.Exists(path))
                     foreach (var p in JObject.Parse(File.ReadAllText(path)).Properties())
-                        values[p.Name] = p.Value.Type == JTokenType.Integer ? (object)p.Value.Value<int>()
-                            : p.Value.Type == JTokenType.Float ? p.Value.Value<float>() : (object)p.Value.Value<string>();
+                        values[p.Name] = p.Value.Type == JTokenType.Integer ? (object)p.Value.Value<int>() : p.Value.Value<string>();
                 return values;
             }
         }
@@ -229,14 +215,9 @@ namespace UnityEngine
         internal static void Unload() { values = null; }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Set("", null); }
-        public static void Save() { }
     }
 
     public static class Resources
@@ -256,14 +237,11 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
-        public static string ToJson(object o) => JsonConvert.SerializeObject(o);
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Print("log: " + message);
-        public static void LogWarning(object message) => Engine.Print("warning: " + message);
-        public static void LogError(object message) => Engine.Print("error: " + message);
         public static void LogException(Exception e) => Engine.Print("exception: " + e);
     }
 

@@ -8,14 +8,10 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
         public bool pixelPerfect;
-        public RenderMode renderMode;
-        public int sortingOrder;
     }
 }
 
@@ -39,25 +35,12 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class RawImage : Graphic { }
-
     public class Selectable : Behaviour
     {
         public bool interactable = true;
     }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent
-        {
-            event Action listeners;
-            public void AddListener(Action a) => listeners += a;
-            public void RemoveAllListeners() => listeners = null;
-            public void Invoke() => listeners?.Invoke();
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 
     public class CanvasScaler : Behaviour { }
 }
@@ -81,7 +64,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.SceneManagement

@@ -404,7 +404,7 @@ public static class Scenes
         g.trophy.With<Image>();
         g.confeti = Confetti();
         GameObject panel = Go("OptionsPanel", t, ui: true);
-        Anim(panel);
+        Anim(panel).AddClip("gameOverPanelAnimation", 0.5f, (0f, "setNoAdsButton"));
         panel.With<GOOptionsPanel>(p => p.adsButton = Btn("GameOverNoAdsButton", panel.transform, "no_ads"));
         g.levelButton = Btn("GameOverLevelButton", panel.transform);
         g.levelLockedText = Label("LevelLockedText", panel.transform);

@@ -302,8 +302,6 @@ public class ScreenSetup : MonoBehaviour
         swipeHand.SetActive(false);
         switchCans.SetActive(true);
 
-        AchievementSingletonManager.instance.level = GameManagerSingleton.instance.level;
-
         GameObject.Find("skyBackground").GetComponent<SkyController>().startScrollingBackground();
         GameObject.Find("RushmoreFaces").GetComponent<RushmoreFaces>().IsChangeEnabled = true;
 
@@ -344,6 +342,7 @@ public class ScreenSetup : MonoBehaviour
 
         }
         dino.level = GameManagerSingleton.instance.level;
+        AchievementSingletonManager.instance.level = GameManagerSingleton.instance.level;
     }
 
     private void startLevel2Game()

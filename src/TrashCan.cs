@@ -31,7 +31,7 @@ public class TrashCan : MonoBehaviour
     // direction 1 turns the cans one place right (the rightmost goes to the far left), 0 one place left.
     public void moveTrashCan(int direction)
     {
-        int index = getPositionIndex();
+        int index = System.Array.IndexOf(positions, columnNumber);
 
         if (direction == 1)
             index = (index + 1) % positions.Length;
@@ -53,25 +53,6 @@ public class TrashCan : MonoBehaviour
             GetComponent<Renderer>().sortingLayerName = "Behind";
             frontDumpster.SetActive(false);
         }
-    }
-
-    private int getPositionIndex()
-    {
-        for (int i = 0; i < positions.Length; i++)
-        {
-            if (columnNumber == positions[i])
-                return i;
-        }
-
-        // The Master layout sets no columnNumber: take the place nearest to where the can stands.
-        int nearest = 0;
-        float x = transform.position.x;
-        for (int i = 1; i < positions.Length; i++)
-        {
-            if (Mathf.Abs(x - positions[i]) < Mathf.Abs(x - positions[nearest]))
-                nearest = i;
-        }
-        return nearest;
     }
 
     void OnTriggerEnter2D(Collider2D other)

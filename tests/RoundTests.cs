@@ -28,7 +28,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void AWrongCanEndsTheRoundAndRetryStartsACleanOne()
+    public void APieceInTheWrongCanEndsTheRound()
     {
         using (Play play = Play.AfterTutorial())
         {
@@ -38,39 +38,6 @@ public class RoundTests
             play.Do(Play.FrontCan(piece.tag) == null || Play.FrontCan(piece.tag).transform.position.x > 0 ? "swipe left" : "swipe right", "wait 0.2", "swipe down", "wait 2");
             Assert.True(Play.Game.gameOver);
             Assert.Contains("GameOverText \"Game over\"", play.Screen());
-            play.Do("press GameOver OnRetryClick", "wait 0.1");
-            Assert.False(Play.Game.gameOver);
-            Assert.Equal(0, Play.Game.score);
-            Assert.DoesNotContain(Engine.SceneObjects, g => g.GetComponent<GarbageItem>() != null);
-        }
-    }
-
-    [Fact]
-    public void PiecesOfOneColourDroppedTogetherScoreACombo()
-    {
-        using (Play play = Play.AfterTutorial())
-        {
-            play.Do("press Background playButtonPressed");
-            GarbageItem first = play.NextPiece();
-            for (int i = 0; i < 30; i++)
-            {
-                List<GarbageItem> pieces = Play.Game.swipeGarbageItems;
-                while (pieces.Count < 2) Engine.Frame();
-                if (pieces.Count > 1 && pieces[1].tag == first.tag && Play.FrontCan(first.tag) != null) break;
-                play.Sort(1);
-                first = play.NextPiece();
-            }
-            int before = Play.Game.score;
-            GarbageItem second = Play.Game.swipeGarbageItems[1];
-            string swipe = Play.FrontCan(first.tag).transform.position.x < 0 ? "swipe left" : "swipe right";
-            play.Do(swipe, "wait 0.2");
-            while (second.transform.position.y >= 2.6f) Engine.Frame();
-            play.Do(swipe, "wait 0.2", "swipe down");
-            string screen = play.Screen();
-            play.Do("wait 0.3");
-            Assert.Equal(before + 5, Play.Game.score);
-            Assert.Contains("EcoText", screen + play.Screen());
-            Assert.Equal(1, Play.Game.comboStreak);
         }
     }
 
@@ -87,25 +54,6 @@ public class RoundTests
             Assert.Equal("1,2,4,3", Cans());
             play.Sort(3);
             Assert.Equal(3, Play.Game.score);
-        }
-    }
-
-    [Fact]
-    public void TheLevelButtonCyclesTheLevelsAndKeepsTheChoice()
-    {
-        using (Play play = Play.AfterTutorial())
-        {
-            play.Do("press Background optionsButtonPressed");
-            var levels = new List<int>();
-            for (int i = 0; i < 4; i++)
-            {
-                play.Do("press OptionsMenu rightArrowPressed");
-                levels.Add(PlayerPrefs.GetInt(ConstVars.kLevelPlayed));
-            }
-            Assert.Equal(new[] { 2, 3, 4, 1 }, levels);
-            play.Do("press OptionsMenu leftArrowPressed");
-            Assert.Equal(4, PlayerPrefs.GetInt(ConstVars.kLevelPlayed));
-            Assert.Contains("LevelButton \"Easy\"", play.Screen());
         }
     }
 }

@@ -14,30 +14,23 @@ namespace DG.Tweening
 
     public enum PathMode
     {
-        Ignore,
-        Full3D,
-        TopDown2D,
         Sidescroller2D
     }
 
     public enum Ease
     {
-        Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad
+        Linear
     }
 
     public delegate void TweenCallback();
 
     public class Tweener
     {
-        internal Ease ease = Ease.Linear;
         internal TweenCallback onComplete;
 
+        // Linear is the only ease the game asks for.
         public Tweener SetEase(Ease ease)
         {
-            this.ease = ease;
             return this;
         }
 
@@ -46,17 +39,6 @@ namespace DG.Tweening
             onComplete = action;
             return this;
         }
-
-        internal float Apply(float t)
-        {
-            switch (ease)
-            {
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: return t * (2f - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                default: return t;
-            }
-        }
     }
 
     public static class TweenExtensions
@@ -64,7 +46,7 @@ namespace DG.Tweening
         // The path type, mode and resolution do not change the route: it is always the polyline
         // from the transform's current position through each point.
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration,
-            PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
+            PathType pathType, PathMode pathMode, int resolution)
         {
             Tweener tweener = new Tweener();
             List<Vector3> points = new List<Vector3>();
@@ -102,7 +84,7 @@ namespace DG.Tweening
                 return;
             elapsed += Time.deltaTime;
             float t = duration > 0f ? Math.Min(1f, Math.Max(0f, elapsed / duration)) : 1f;
-            transform.position = PointAt(tweener.Apply(t) * lengths[lengths.Length - 1]);
+            transform.position = PointAt(t * lengths[lengths.Length - 1]);
             if (t < 1f)
                 return;
             done = true;

@@ -1,6 +1,6 @@
 // Stand-in for the world clock web service that src/DailyReward.cs asks for the time in US Eastern.
-// A tiny HTTP/1.1 server on 127.0.0.1: every GET (origin-form or, when reached as an HTTP proxy,
-// absolute-form request line) gets the current time as JSON. It prints nothing per request.
+// A tiny HTTP/1.1 server on 127.0.0.1: every request (reached directly or as the HTTP proxy) gets
+// the current time as JSON. It prints nothing per request.
 using System;
 using System.Globalization;
 using System.Net;
@@ -10,10 +10,10 @@ using System.Threading;
 
 public static class WorldClockServer
 {
-    // Starts listening on 127.0.0.1 (port 0: any free port) on a background thread; returns the bound port.
-    public static int Start(int port = 0)
+    // Starts listening on a free port of 127.0.0.1 on a background thread; returns the port.
+    public static int Start()
     {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int boundPort = ((IPEndPoint)listener.LocalEndpoint).Port;
         Thread acceptThread = new Thread(() => AcceptLoop(listener));
@@ -27,19 +27,7 @@ public static class WorldClockServer
     {
         while (true)
         {
-            TcpClient client;
-            try
-            {
-                client = listener.AcceptTcpClient();
-            }
-            catch (SocketException)
-            {
-                continue;
-            }
-            catch (ObjectDisposedException)
-            {
-                return;
-            }
+            TcpClient client = listener.AcceptTcpClient();
             Thread worker = new Thread(() => Serve(client));
             worker.IsBackground = true;
             worker.Start();
@@ -55,13 +43,8 @@ public static class WorldClockServer
             {
                 client.ReceiveTimeout = 5000;
                 client.SendTimeout = 5000;
-                string head = ReadHead(stream);
-                string method = head.Split(' ')[0];
-                byte[] response;
-                if (method == "GET")
-                    response = Response("200 OK", "application/json", TimeJson(DateTime.UtcNow));
-                else
-                    response = Response("405 Method Not Allowed", "text/plain; charset=utf-8", "only GET is answered\n");
+                ReadHead(stream);
+                byte[] response = Response("200 OK", "application/json", TimeJson(DateTime.UtcNow));
                 stream.Write(response, 0, response.Length);
                 stream.Flush();
             }
@@ -73,7 +56,7 @@ public static class WorldClockServer
     }
 
     // Reads the request line and headers (up to the blank line, 16 KB at most).
-    private static string ReadHead(NetworkStream stream)
+    private static void ReadHead(NetworkStream stream)
     {
         StringBuilder head = new StringBuilder();
         byte[] buffer = new byte[1024];
@@ -86,7 +69,6 @@ public static class WorldClockServer
             if (head.ToString().Contains("\r\n\r\n"))
                 break;
         }
-        return head.ToString();
     }
 
     private static byte[] Response(string status, string contentType, string body)

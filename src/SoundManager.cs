@@ -1,7 +1,7 @@
 /*
  * Plays the game's music and sounds; one instance is kept across scene loads. Nothing plays while
  * the player has muted the game (OptionsMenu saves the choice and sets isMuted). The music source
- * stays disabled until CustomSplash enables it at the end of the splash.
+ * comes disabled from the scene until CustomSplash enables it at the end of the splash.
  */
 using UnityEngine;
 
@@ -32,10 +32,6 @@ public class SoundManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         isMuted = PlayerPrefs.GetInt(ConstVars.kSoundPreference) != 0;
-
-        // No music during the splash: CustomSplash enables the source when it ends.
-        if (GameManagerSingleton.instance == null || GameManagerSingleton.instance.splashScreen)
-            musicSource.enabled = false;
     }
 
     public void PlayButtonSound()

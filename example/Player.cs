@@ -28,7 +28,7 @@ public static class Player
         switch (words[0])
         {
             case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-            case "press": Press(words[1], words[2]); break;
+            case "press": Press(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
             case "swipe" when words.Length == 3 && words[1] == "cans": Swipe(words[2], Screen.height * 0.07f); break;
             case "swipe": Swipe(words[1], Screen.height * 0.5f); break;
             case "tap": Send(words[1], "OnMouseDown"); Engine.Frame(); break;
@@ -48,16 +48,17 @@ public static class Player
     static GameObject Find(string name)
         => Engine.SceneObjects.LastOrDefault(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy);
 
-    static void Send(string name, string method)
+    static void Send(string name, string method, string argument = null)
     {
         GameObject g = Find(name);
         if (g == null) Console.WriteLine("no active object " + name);
-        else g.SendMessage(method);
+        else g.SendMessage(method, argument);
     }
 
-    static void Press(string name, string method)
+    /// <summary>Clicks a button: its handler, with the string argument set on the button when there is one.</summary>
+    static void Press(string name, string method, string argument)
     {
-        Send(name, method);
+        Send(name, method, argument);
         Engine.Frame();
     }
 

@@ -285,7 +285,7 @@ public class JobTests2
         {
             Said(play);
             play.Do("press MainMenu NoAdsButtonPressed");
-            Purchaser.instance.BuyCostumeWithId("achievementkey5");
+            play.Do("press Purchaser BuyCostumeWithId achievementkey5");
             play.Do("press Background optionsButtonPressed", "press OptionsMenu OnGetPurchasePressed");
             Assert.Equal("$0.99", Purchaser.instance.GetProductPrice("noads"));
             Assert.Equal("$0.99", Purchaser.instance.GetProductPrice("achievementKey5"));

@@ -482,14 +482,11 @@ public class AchievementSingletonManager : MonoBehaviour
 
     private void setAchivementAtIndex(int index)
     {
-        // The flag is written before anything else, so later checks skip this index even while its
-        // popup is still queued.
-        PlayerPrefs.SetInt (kAchievementKey + index, 1);
         CostumeModel costume = null;
         int i = 0;
-        // Linear search by id. It needs costumeList to be loaded and to contain an entry whose id
-        // equals index; otherwise indexing runs past the end of the list.
-        while (costume == null)
+        // Linear search by id. Until costumeList is loaded and holds an entry whose id equals index,
+        // nothing is unlocked and a later check tries again.
+        while (costume == null && costumeList != null && i < costumeList.Count)
         {
             if (costumeList[i].id == index)
             {
@@ -497,6 +494,13 @@ public class AchievementSingletonManager : MonoBehaviour
             }
             i++;
         }
+        if (costume == null)
+        {
+            return;
+        }
+        // The flag is written before the popup is queued, so later checks skip this index even while
+        // its popup is still waiting.
+        PlayerPrefs.SetInt (kAchievementKey + index, 1);
 
         // The event name is the fixed text followed by the costume's description.
         Analytics.CustomEvent("achievementUnlocked " + costume.description);
@@ -528,6 +532,7 @@ public class AchievementSingletonManager : MonoBehaviour
         yield return www;
         // Newtonsoft throws on malformed JSON, which leaves costumeList null.
         costumeList = JsonConvert.DeserializeObject<List<CostumeModel>>(www.text);
+        www.Dispose();
     }
 
     private void loadJsonFromFile(string pathAppend)

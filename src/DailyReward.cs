@@ -60,6 +60,8 @@ public class DailyReward : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)
             {
+                // Without an answer the clock is asked again, after a wait and not at once.
+                yield return new WaitForSeconds(5f);
                 onCompletion.Invoke(true, false);
             }
             else if (www.isDone)

@@ -79,7 +79,7 @@ public class DinoController : MonoBehaviour
             }
             else if (level == 4) {
                 if(startTime >= 1.1f) {
-                    startTime -=0.00025f;
+                    startTime -= Time.deltaTime*0.015f;
                 }
 
                 if(timer <= 0) {

@@ -18,9 +18,10 @@ public class ExplosionFX : MonoBehaviour
         Animator animator = GetComponent<Animator>();
         animator.speed = 0;
         this.gameObject.SetActive(false);
-        if(trashCan) {
-            trashCan.comboAnimation.SetActive(true);
+        if(!trashCan) {
+            return;
         }
+        trashCan.comboAnimation.SetActive(true);
         if(trashCan.trashCanType == 1){
             trashCan.comboAnimation.GetComponent<Animator>().Play("ComboFireGreen");
         }

@@ -17,7 +17,7 @@ public class GarbageItem : MonoBehaviour
 	private bool linkToBottomGarbage;
 
 	public int garbageIndex;
-	private float screenOffset = Screen.height * 0.149f;
+	private float screenOffset;
 
 	private Vector2 startPos;
 
@@ -103,6 +103,7 @@ public class GarbageItem : MonoBehaviour
 		column = 0;
 
 		minSwipeDistX = 50;
+		screenOffset = Screen.height * 0.149f;
 
 		canCreateShadow = true;
 		canCreateShadowDown = true;
@@ -1011,7 +1012,7 @@ public class GarbageItem : MonoBehaviour
 
 				GameManagerSingleton.instance.totalCombo = 1;
 		
-				if(!firstItemInList.isAccelerated && speed != speed * swipeDownSpeed){
+				if(!firstItemInList.isAccelerated && speed != swipeDownSpeed){
 					
 					firstItemInList.isAccelerated = true;
 					speed = swipeDownSpeed;
@@ -1151,7 +1152,7 @@ public class GarbageItem : MonoBehaviour
 			
 			shadowGarbage.column = tempGarbage.column;
 
-			shadowGarbage.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.5f);
+			shadowGarbage.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
 			shadowGarbage.isShadow = true;
 			
 		}
@@ -1206,7 +1207,7 @@ public class GarbageItem : MonoBehaviour
 				shadowGarbage = (GarbageItem)GameObject.Instantiate(tempGarbage, tempGarbage.transform.position, Quaternion.identity);
 				shadowGarbage.isShadow = true;
 				shadowGarbage.isShadowDown = true;
-				shadowGarbage.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.5f);
+				shadowGarbage.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
 				methodCall = new ShadowGarbageDel(createShadowPathDown);
 				
 				Vector3 destination = new Vector3(transform.position.x, -3, 0);

@@ -269,6 +269,7 @@ public class GiftDumpster : MonoBehaviour
         yield return www;
 
         costumeList = JsonConvert.DeserializeObject<List<CostumeModel>>(www.text);
+        www.Dispose();
         onCompletion(true);
 
     }

@@ -109,6 +109,7 @@ public class HudController : MonoBehaviour
         coinNumber.GetComponent<Text>().text = bonus.ToString();
         coinNumber.SetActive(true);
         isTimer = true;
+        bonusTimer = 2.0f;
         int coins = PlayerPrefs.GetInt("ownedCoins");
         coins += bonus;
         PlayerPrefs.SetInt("ownedCoins", coins);

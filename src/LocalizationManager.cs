@@ -38,6 +38,7 @@ public class LocalizationManager : MonoBehaviour {
 
         if (!string.IsNullOrEmpty(www.error))
         {
+            www.Dispose();
             filePath = Path.Combine(Application.streamingAssetsPath, defaultLocFile);
             www = new WWW(filePath);
         }
@@ -45,6 +46,7 @@ public class LocalizationManager : MonoBehaviour {
         yield return www;
         
         LoadLocalizedDataFromText(www.text);
+        www.Dispose();
         isReady = true;
     }
     void LoadLocalized(string pathAppend, string filename) {

@@ -20,7 +20,7 @@ public class PauseHold : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        timeInSecs -= Time.fixedDeltaTime * timeAcceleration;
+        timeInSecs -= Time.unscaledDeltaTime * timeAcceleration;
 
         int time = Mathf.FloorToInt(timeInSecs);
         if (time < totalTime && totalTime > 0)

@@ -111,7 +111,8 @@ public class RewardPopup : MonoBehaviour
     public void levelButtonPressed()
     {
         GameManagerSingleton.instance.level = unlockedLevel;
-        GameOverMenu gameOverMenu = (GameOverMenu)GameObject.Find("GameOver").GetComponent<GameOverMenu>();
+        GameObject gameOver = GameObject.Find("GameOver");
+        GameOverMenu gameOverMenu = gameOver ? gameOver.GetComponent<GameOverMenu>() : null;
         if (gameOverMenu != null) {
             gameOverMenu.setLevelButtonImage(unlockedLevel);
         }
@@ -146,6 +147,7 @@ public class RewardPopup : MonoBehaviour
             while ( ! reader.isDone ) {}
             string datapath = Application.persistentDataPath + "/CostumePreview.png";
             System.IO.File.WriteAllBytes(datapath, reader.bytes);
+            reader.Dispose();
             dataPath = datapath;
         }
         else

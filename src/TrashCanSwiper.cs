@@ -6,11 +6,12 @@ public class TrashCanSwiper : GameObjectResizer
     private Vector2 startPos;
     public ScreenSetup mainScreen;
     public float minSwipeDistX = 35.0f;
-    private float screenOffset = Screen.height * 0.151f;
+    private float screenOffset;
 
     // Use this for initialization
     void Start()
     {
+        screenOffset = Screen.height * 0.151f;
 
     }
 

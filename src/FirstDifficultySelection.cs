@@ -50,9 +50,9 @@ public class FirstDifficultySelection : MonoBehaviour {
         GameManagerSingleton.instance.level = 4;
 	    PlayerPrefs.SetInt ("levelPlayed", 4);
         // repeatTime is not set here, so it keeps its previous value.
-        GameManagerSingleton.instance.gameSpeed = -0.5f;
-        GameManagerSingleton.instance.garbageTime = 2.7f;
-        GameManagerSingleton.instance.arcSpeed = 0.6f;
+        GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel4Speed;
+        GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime4;
+        GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed4;
         GameObject.Find ("Dino").GetComponent <DinoController> ().level = 4;
         startTuto();
     }
@@ -62,10 +62,10 @@ public class FirstDifficultySelection : MonoBehaviour {
 		Analytics.CustomEvent ("tutoBasicSelected");
         GameManagerSingleton.instance.level = 1;
 		PlayerPrefs.SetInt ("levelPlayed", 1);
-        GameManagerSingleton.instance.gameSpeed = -1f;
-        GameManagerSingleton.instance.repeatTime = 1f;
-        GameManagerSingleton.instance.arcSpeed = 0.6f;
-        GameManagerSingleton.instance.garbageTime = 1.4f;
+        GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel1Speed;
+        GameManagerSingleton.instance.repeatTime = ConstVars.kLevel1SpawnSpeed;
+        GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed1;
+        GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime1;
         GameObject.Find ("Dino").GetComponent <DinoController> ().level = 1;
         startTuto();
     }

@@ -148,7 +148,7 @@ public class GameOverMenu : MonoBehaviour {
 				break;
 			case 2:
 				if (getLeveUnlocked("level2Unlocked") == 0) {
-					levelLockedText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") +" "+ 100 +" "+ LocalizationManager.instance.GetLocalizedValue("on") + " Basic";
+					levelLockedText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") +" "+ ConstVars.kLevel2Lock +" "+ LocalizationManager.instance.GetLocalizedValue("on") + " Basic";
 					levelLockedText.color = Color.red;
 				} else {
 					setLevelTextDefault();
@@ -156,7 +156,7 @@ public class GameOverMenu : MonoBehaviour {
 			break;
 		case 3:
 				if (getLeveUnlocked("level3Unlocked") == 0) {
-					levelLockedText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") +" "+ 100 +" "+ LocalizationManager.instance.GetLocalizedValue("on") + " Pro";
+					levelLockedText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") +" "+ ConstVars.kLevel3Lock +" "+ LocalizationManager.instance.GetLocalizedValue("on") + " Pro";
 					levelLockedText.color = Color.red;
 				} else {
 					setLevelTextDefault();
@@ -336,7 +336,7 @@ public class GameOverMenu : MonoBehaviour {
 
 	public int getLevelUnlocked (int level) {
 		if (level == 1) {
-			if (GameManagerSingleton.instance.score >= 100) {
+			if (GameManagerSingleton.instance.score >= ConstVars.kLevel2Lock) {
 				if (PlayerPrefs.GetInt("level2Unlocked") == 1) {
 					return 0;
 				}
@@ -344,7 +344,7 @@ public class GameOverMenu : MonoBehaviour {
 				return 2;
 			}
 		} else if (level == 2) {
-			if (GameManagerSingleton.instance.score >= 100) {
+			if (GameManagerSingleton.instance.score >= ConstVars.kLevel3Lock) {
 				if (PlayerPrefs.GetInt("level3Unlocked") == 1) {
 					return 0;
 				}
@@ -352,7 +352,7 @@ public class GameOverMenu : MonoBehaviour {
 				return 3;
 			}
 		} else if (level == 4) {
-			if (GameManagerSingleton.instance.score >= 50) {
+			if (GameManagerSingleton.instance.score >= ConstVars.kLevel1Lock) {
 				return 1;
 			}
 		}

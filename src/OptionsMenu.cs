@@ -130,7 +130,7 @@ public class OptionsMenu : MonoBehaviour
 			break;
 		case 2:
 			if (getLeveUnlocked ("level2Unlocked") == 0) {
-				levelButtonText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") + " " + 100 + " " + LocalizationManager.instance.GetLocalizedValue("on") + " Basic";
+				levelButtonText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") + " " + ConstVars.kLevel2Lock + " " + LocalizationManager.instance.GetLocalizedValue("on") + " Basic";
 				levelButtonText.color = Color.red;
 			} else {
 				setLevelTextDefault ();
@@ -138,7 +138,7 @@ public class OptionsMenu : MonoBehaviour
 			break;
 		case 3:
 			if (getLeveUnlocked ("level3Unlocked") == 0) {
-				levelButtonText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") + " " + 100 + " " + LocalizationManager.instance.GetLocalizedValue("on") + " Pro";
+				levelButtonText.text = LocalizationManager.instance.GetLocalizedValue("unlock_level") + " " + ConstVars.kLevel3Lock + " " + LocalizationManager.instance.GetLocalizedValue("on") + " Pro";
 				levelButtonText.color = Color.red;
 			} else {
 				setLevelTextDefault ();

@@ -194,10 +194,10 @@ public class ScreenSetup : MonoBehaviour
 
     void StartGameThreeColumns()
     {
-        GameManagerSingleton.instance.gameSpeed = -1f;
-        GameManagerSingleton.instance.repeatTime = 1f;
-        GameManagerSingleton.instance.arcSpeed = 0.6f;
-        GameManagerSingleton.instance.garbageTime = 1.4f;
+        GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel1Speed;
+        GameManagerSingleton.instance.repeatTime = ConstVars.kLevel1SpawnSpeed;
+        GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed1;
+        GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime1;
         GameManagerSingleton.instance.level = 1;
 
         trashcanList = new List<TrashCan>();
@@ -232,10 +232,10 @@ public class ScreenSetup : MonoBehaviour
 
     void StartGameFourColumns()
     {
-        GameManagerSingleton.instance.gameSpeed = -1.3f;
-        GameManagerSingleton.instance.repeatTime = 0.5f;
-        GameManagerSingleton.instance.arcSpeed = 0.4f;
-        GameManagerSingleton.instance.garbageTime = 1.1f;
+        GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel2Speed;
+        GameManagerSingleton.instance.repeatTime = ConstVars.kLevel2SpawnSpeed;
+        GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed2;
+        GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime2;
         GameManagerSingleton.instance.level = 2;
 
         trashCan1.columnNumber = ConstVars.klvl2Position1;
@@ -259,10 +259,10 @@ public class ScreenSetup : MonoBehaviour
 
     void StartGameFourColumnsSpecial()
     {
-        GameManagerSingleton.instance.gameSpeed = -1.6f;
-        GameManagerSingleton.instance.repeatTime = 0.5f;
-        GameManagerSingleton.instance.arcSpeed = 0.35f;
-        GameManagerSingleton.instance.garbageTime = 0.9f;
+        GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel3Speed;
+        GameManagerSingleton.instance.repeatTime = ConstVars.kLevel3SpawnSpeed;
+        GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed3;
+        GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime3;
         GameManagerSingleton.instance.level = 3;
 
         trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity) as TrashCan;
@@ -334,9 +334,9 @@ public class ScreenSetup : MonoBehaviour
                 boxColliderScale.y = 0.4f;
                 boxCollider.transform.position = boxColliderScale;
                 StartGameThreeColumns();
-                GameManagerSingleton.instance.gameSpeed = -0.5f;
-                GameManagerSingleton.instance.arcSpeed = 0.6f;
-                GameManagerSingleton.instance.garbageTime = 2.7f;
+                GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel4Speed;
+                GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed4;
+                GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime4;
                 GameManagerSingleton.instance.level = 4;
                 break;
 
@@ -551,7 +551,7 @@ public class ScreenSetup : MonoBehaviour
         gameOverMenu.gameOverCanvasScaler();
         int isIapAdsActivated = PlayerPrefs.GetInt("IAPAds");
 
-        if (isIapAdsActivated == 0 && GameManagerSingleton.instance.score > 10 && gameOverMenu.FirstRetry)
+        if (isIapAdsActivated == 0 && GameManagerSingleton.instance.score > ConstVars.minimumRetryScore && gameOverMenu.FirstRetry)
             gameOverMenu.runCountdown();
         else
         {

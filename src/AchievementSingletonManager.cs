@@ -174,14 +174,14 @@ public class AchievementSingletonManager : MonoBehaviour
         return returnValue;
     }
 
-    private Sprite GetSpriteFromAchievementIndex(CostumeModel costume)
+    private Sprite GetSpriteFromCostume(CostumeModel costume)
     {
         // Resources.Load expects a path relative to a Resources folder, without a file extension.
         string path = costume.preview;
 
-        SpriteFromTexture test = new SpriteFromTexture();
+        SpriteFromTexture spriteTexture = new SpriteFromTexture();
         // If the asset is missing or is not a Texture2D, the cast yields null.
-        return test.SpriteFromTexture2D(Resources.Load(path) as Texture2D);
+        return spriteTexture.SpriteFromTexture2D(Resources.Load(path) as Texture2D);
     }
  
     /// <summary>
@@ -512,7 +512,7 @@ public class AchievementSingletonManager : MonoBehaviour
     {
         // Pairs the costume's name and description with its preview sprite and keeps the costume
         // itself for the popup.
-        Achievement returnModel = new Achievement(costume.name,GetSpriteFromAchievementIndex(costume) , costume.description, costume);
+        Achievement returnModel = new Achievement(costume.name,GetSpriteFromCostume(costume) , costume.description, costume);
         return returnModel;
     }
 

@@ -60,7 +60,7 @@ public class DailyPopup : MonoBehaviour
     public void configureDailyPopup()
     {
         title.text = LocalizationManager.instance.GetLocalizedValue("daily_pop");
-        bool moneyPopup = true;
+        bool showMoneyReward = true;
         readCostumeFile((bool completion) =>
         {
             for (int i = 0; i != costumeList.Count; i++)
@@ -68,7 +68,7 @@ public class DailyPopup : MonoBehaviour
                 model = costumeList[i];
                 if (model.days == consecutiveDays)
                 {
-                    moneyPopup = false;
+                    showMoneyReward = false;
                     string key = ConstVars.kAchievementKey + model.id;
                     bool unlocked = PlayerPrefs.GetInt(key) == 0 ? false : true;
 
@@ -99,7 +99,7 @@ public class DailyPopup : MonoBehaviour
 
             }
 
-            if (moneyPopup)
+            if (showMoneyReward)
             {
                 showMoneyPopup();
             }
@@ -128,8 +128,8 @@ public class DailyPopup : MonoBehaviour
     {
         int ownedCoins = PlayerPrefs.GetInt(ConstVars.ownedCoinsKey);
         ownedCoins += price;
-        GameObject text = GameObject.Find("CoinNumber");
-        text.GetComponent<Text>().text = ownedCoins.ToString();
+        GameObject coinNumber = GameObject.Find("CoinNumber");
+        coinNumber.GetComponent<Text>().text = ownedCoins.ToString();
         PlayerPrefs.SetInt(ConstVars.ownedCoinsKey, ownedCoins);
         
     }

@@ -93,13 +93,13 @@ public class DailyReward : MonoBehaviour
 
     bool dateCompare(DateTime oldDate, DateTime newDate)
     {
-        TimeSpan t2 = newDate - oldDate;
-        if (t2.Days == 0)
+        TimeSpan elapsed = newDate - oldDate;
+        if (elapsed.Days == 0)
         {
             //Same day
             return false;
         }
-        else if (t2.Days == 1)
+        else if (elapsed.Days == 1)
         { 
             int lastDateConsecutiveDays = PlayerPrefs.GetInt(ConstVars.kConsecutiveDays);
             lastDateConsecutiveDays = lastDateConsecutiveDays + 1;
@@ -109,7 +109,7 @@ public class DailyReward : MonoBehaviour
             //Consecutive play
                 return true;
         }
-        else if (t2.Days > 1)
+        else if (elapsed.Days > 1)
         {
             PlayerPrefs.SetInt(ConstVars.kConsecutiveDays, 0);
 

@@ -71,8 +71,8 @@ public class HudController : MonoBehaviour
         bonusText.GetComponent<Text>().text = "+" + score;
 
         RectTransform transform = this.gameObject.GetComponent<RectTransform>();
-        Vector3 location2 = Camera.main.WorldToViewportPoint(location);
-        Vector2 convertedPos = new Vector2((location2.x * transform.sizeDelta.x) - (transform.sizeDelta.x * 0.6f), (location2.y * transform.sizeDelta.y) - (transform.sizeDelta.y * 0.45f));
+        Vector3 viewportLocation = Camera.main.WorldToViewportPoint(location);
+        Vector2 convertedPos = new Vector2((viewportLocation.x * transform.sizeDelta.x) - (transform.sizeDelta.x * 0.6f), (viewportLocation.y * transform.sizeDelta.y) - (transform.sizeDelta.y * 0.45f));
         bonusText.transform.localPosition = convertedPos;
 
     }
@@ -98,8 +98,8 @@ public class HudController : MonoBehaviour
         bonusText.GetComponentInChildren<Text>().text = "+" + bonus.ToString();
 
         RectTransform transform = this.gameObject.GetComponent<RectTransform>();
-        var location2 = Camera.main.WorldToViewportPoint(location);
-        Vector2 convertedPos = new Vector2((location2.x * transform.sizeDelta.x) - (transform.sizeDelta.x * xOffset), (location2.y * transform.sizeDelta.y) - (transform.sizeDelta.y * 0.35f));
+        var viewportLocation = Camera.main.WorldToViewportPoint(location);
+        Vector2 convertedPos = new Vector2((viewportLocation.x * transform.sizeDelta.x) - (transform.sizeDelta.x * xOffset), (viewportLocation.y * transform.sizeDelta.y) - (transform.sizeDelta.y * 0.35f));
         bonusText.transform.localPosition = convertedPos;
 
     }

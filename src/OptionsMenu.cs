@@ -44,9 +44,9 @@ public class OptionsMenu : MonoBehaviour
 			LocalizationManager.instance.GetLocalizedValue("pro_level"), 
 			LocalizationManager.instance.GetLocalizedValue("master_level"), 
 			LocalizationManager.instance.GetLocalizedValue("easy_level")};
-		GameObject overGame = GameObject.Find ("GameOver");
-		if (overGame)
-			gameOverMenu = overGame.GetComponent<GameOverMenu>();
+		GameObject gameOverObject = GameObject.Find ("GameOver");
+		if (gameOverObject)
+			gameOverMenu = gameOverObject.GetComponent<GameOverMenu>();
         
         isMuted = PlayerPrefs.GetInt("soundPreference") != 0 ? true : false;
         changeSoundButtonState();
@@ -59,8 +59,8 @@ public class OptionsMenu : MonoBehaviour
 
 		Color dark = new Color (0.3f, 0.3f, 0.3f);
 
-		int howManyTimes = PlayerPrefs.GetInt ("IAPAds");
-		if (howManyTimes == 1) {
+		int alreadyBought = PlayerPrefs.GetInt ("IAPAds");
+		if (alreadyBought == 1) {
 			adsButton.gameObject.SetActive (false);
 		}
  	}

@@ -12,8 +12,8 @@ public class PauseScreen : MonoBehaviour
     {
 		Color dark = new Color (0.3f, 0.3f, 0.3f);
 
-		int howManyTimes = PlayerPrefs.GetInt ("IAPAds");
-		if (howManyTimes == 1) {
+		int alreadyBought = PlayerPrefs.GetInt ("IAPAds");
+		if (alreadyBought == 1) {
 			adsButton.gameObject.SetActive (false);
 		}
     }

@@ -145,10 +145,10 @@ public class RewardPopup : MonoBehaviour
             string dataFilePath = System.IO.Path.Combine(Application.streamingAssetsPath, filePath);
             WWW reader = new WWW(dataFilePath);
             while ( ! reader.isDone ) {}
-            string datapath = Application.persistentDataPath + "/CostumePreview.png";
-            System.IO.File.WriteAllBytes(datapath, reader.bytes);
+            string previewPath = Application.persistentDataPath + "/CostumePreview.png";
+            System.IO.File.WriteAllBytes(previewPath, reader.bytes);
             reader.Dispose();
-            dataPath = datapath;
+            dataPath = previewPath;
         }
         else
         {

@@ -330,9 +330,9 @@ public class ScreenSetup : MonoBehaviour
             case 4: //Easy
                 Analytics.CustomEvent("gameplayEasy");
                 GameObject boxCollider = GameObject.Find("BoxCollider");
-                Vector3 boxColliderScale = boxCollider.transform.position;
-                boxColliderScale.y = 0.4f;
-                boxCollider.transform.position = boxColliderScale;
+                Vector3 boxColliderPosition = boxCollider.transform.position;
+                boxColliderPosition.y = 0.4f;
+                boxCollider.transform.position = boxColliderPosition;
                 StartGameThreeColumns();
                 GameManagerSingleton.instance.gameSpeed = ConstVars.kLevel4Speed;
                 GameManagerSingleton.instance.arcSpeed = ConstVars.kArcSpeed4;

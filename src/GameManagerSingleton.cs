@@ -76,7 +76,7 @@ public class GameManagerSingleton : MonoBehaviour
     public void createGarbageForRainAtposition(Vector3 position)
     {
         GarbageItem prefab = garbageItems[Random.Range(0, garbageItems.Length)];
-        GarbageItem item = Instantiate(prefab, position, Quaternion.identity) as GarbageItem;
+        GarbageItem item = Instantiate(prefab, position, Quaternion.identity);
         item.isRain = true;
     }
 
@@ -128,7 +128,7 @@ public class GameManagerSingleton : MonoBehaviour
     private GarbageItem throwGarbage(GarbageItem prefab)
     {
         DinoController dino = GameObject.Find("Dino").GetComponent<DinoController>();
-        GarbageItem item = Instantiate(prefab, dino.getDinoGarbagePosition(), Quaternion.identity) as GarbageItem;
+        GarbageItem item = Instantiate(prefab, dino.getDinoGarbagePosition(), Quaternion.identity);
         item.setCoinTag();
         item.createGarbageBubble();
 

@@ -180,7 +180,7 @@ public class GameOverMenu : MonoBehaviour {
 		GameObject go = GameObject.Find("GameOver");
 		go.GetComponent<Canvas>().enabled = false;
 		go.GetComponent<CanvasScaler>().enabled = false;
-		ScrollMenuScript store = (ScrollMenuScript)Instantiate(storeMenu, new Vector3(0,0, 0), Quaternion.identity);
+		ScrollMenuScript store = Instantiate(storeMenu, new Vector3(0,0, 0), Quaternion.identity);
 	}
 
 	public void OnShareClick () {
@@ -213,7 +213,7 @@ public class GameOverMenu : MonoBehaviour {
 	}
 
 	public void startConfeti () {
-		confeti = (GameObject)Instantiate(confeti , new Vector3 (1.5f, 5.6f, 0), Quaternion.identity);
+		confeti = Instantiate(confeti , new Vector3 (1.5f, 5.6f, 0), Quaternion.identity);
 		confeti.transform.Rotate(0,0,37);
 	}
 

@@ -179,7 +179,7 @@ public class GarbageItem : MonoBehaviour
 	{
 		
 		if(garbageBubble && !isShadow && !isShadowDown){
-			garbageBubbleHolder = (GameObject)Instantiate(garbageBubble, transform.position, Quaternion.identity);
+			garbageBubbleHolder = Instantiate(garbageBubble, transform.position, Quaternion.identity);
 			setGarbageBubbleColor();
 		}
 
@@ -1017,7 +1017,7 @@ public class GarbageItem : MonoBehaviour
 					firstItemInList.isAccelerated = true;
 					speed = swipeDownSpeed;
 					transform.Translate(0,  speed * Time.deltaTime, 0);
-					accelFxHolder = (GameObject)Instantiate(accelFX, transform.position, Quaternion.identity);
+					accelFxHolder = Instantiate(accelFX, transform.position, Quaternion.identity);
 
 					playGarbageAccelColor();
 
@@ -1148,7 +1148,7 @@ public class GarbageItem : MonoBehaviour
 	public void createShadowPath(){
 		if(canCreateShadow){
 			GarbageItem tempGarbage = gameObject.GetComponent<GarbageItem>();
-			shadowGarbage = (GarbageItem)GameObject.Instantiate(tempGarbage, new Vector3(0, transform.position.y, transform.position.z), Quaternion.identity);
+			shadowGarbage = GameObject.Instantiate(tempGarbage, new Vector3(0, transform.position.y, transform.position.z), Quaternion.identity);
 			
 			shadowGarbage.column = tempGarbage.column;
 
@@ -1204,7 +1204,7 @@ public class GarbageItem : MonoBehaviour
 			GarbageItem tempGarbage = gameObject.GetComponent<GarbageItem>();
 			
 			if(tempGarbage.transform.position.y > -1){
-				shadowGarbage = (GarbageItem)GameObject.Instantiate(tempGarbage, tempGarbage.transform.position, Quaternion.identity);
+				shadowGarbage = GameObject.Instantiate(tempGarbage, tempGarbage.transform.position, Quaternion.identity);
 				shadowGarbage.isShadow = true;
 				shadowGarbage.isShadowDown = true;
 				shadowGarbage.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);

@@ -246,7 +246,7 @@ public class GiftDumpster : MonoBehaviour
 
 	private void StopConfeti()
 	{
-		System.Array systems = confeti.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] systems = confeti.GetComponentsInChildren<ParticleSystem>();
 		foreach (ParticleSystem system in systems)
 		{
 			system.Stop();

@@ -66,7 +66,7 @@ public class HudController : MonoBehaviour
     }
 
     public void ShowComboBonus(Vector3 location, int score) {
-        GameObject bonusText = (GameObject)GameObject.Instantiate(comboBonus, new Vector3(0, 0, 1), Quaternion.identity);
+        GameObject bonusText = GameObject.Instantiate(comboBonus, new Vector3(0, 0, 1), Quaternion.identity);
         bonusText.transform.SetParent(this.transform, false);
         bonusText.GetComponent<Text>().text = "+" + score;
 
@@ -93,7 +93,7 @@ public class HudController : MonoBehaviour
 
     public void ShowCoinBonus(Vector3 location, int bonus, float xOffset)
     {
-        GameObject bonusText = (GameObject)GameObject.Instantiate(coinBonus, new Vector3(0, 0, 1), Quaternion.identity);
+        GameObject bonusText = GameObject.Instantiate(coinBonus, new Vector3(0, 0, 1), Quaternion.identity);
         bonusText.transform.SetParent(this.transform, false);
         bonusText.GetComponentInChildren<Text>().text = "+" + bonus.ToString();
 

@@ -419,8 +419,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     }
 
     public string GetProductPrice(string id) {
-        string correctId = id;
-        correctId = id.ToLower();
+        string correctId = id.ToLower();
         try
         {
             ProductMetadata meta = m_StoreController.products.WithID(correctId).metadata;

@@ -51,8 +51,7 @@ public class ScreenSetup : MonoBehaviour
         float worldScreenHeight = Camera.main.orthographicSize * 2.0f;
         float worldScreenWidth = ((worldScreenHeight / Screen.height) * Screen.width);
 
-        Vector3 xWidth = new Vector3(worldScreenWidth / width, worldScreenHeight / height, 1);
-        transform.localScale = xWidth;
+        transform.localScale = new Vector3(worldScreenWidth / width, worldScreenHeight / height, 1);
     }
 
     void Awake()
@@ -146,7 +145,7 @@ public class ScreenSetup : MonoBehaviour
         else if (nrOfPlays == 3 && !alreadyBonusPopup)
         {
             PlayerPrefs.SetInt("firstBonusPopup", 1);
-            DailyPopup _dailyPopup = Instantiate(dailyPopup, new Vector3(0, 0, 0), Quaternion.identity) as DailyPopup;
+            DailyPopup _dailyPopup = Instantiate(dailyPopup, new Vector3(0, 0, 0), Quaternion.identity);
             _dailyPopup.firstTimePopup();
             mainMenu.GetComponent<MainMenu>().showFreeTagForFirstPopup();
             return true;
@@ -166,7 +165,7 @@ public class ScreenSetup : MonoBehaviour
             if (!isRatePopUp)
             {
                 PlayerPrefs.SetInt("RatePopupDismiss", 1);
-                RatePopup _ratePopup = Instantiate(ratePopup, new Vector3(0, 0, 0), Quaternion.identity) as RatePopup;
+                RatePopup _ratePopup = Instantiate(ratePopup, new Vector3(0, 0, 0), Quaternion.identity);
             }
         }
     }
@@ -205,14 +204,14 @@ public class ScreenSetup : MonoBehaviour
         trashCan2.columnNumber = ConstVars.klvl2Position2;
         trashCan3.columnNumber = ConstVars.klvl2Position3;
 
-        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity);
         trashCan1.setTrashCanSpriteOpen();
 
-        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity);
         trashCan2.setTrashCanSpriteOpen();
 
-        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity) as TrashCan;
-        trashCan4 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity);
+        trashCan4 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity);
 
         trashCan3.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f);
         trashCan3.GetComponent<Renderer>().sortingLayerName = "Behind";
@@ -243,14 +242,14 @@ public class ScreenSetup : MonoBehaviour
         trashCan3.columnNumber = ConstVars.klvl2Position3;
         trashCan4.columnNumber = ConstVars.klvl2Position4;
 
-        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity);
         trashCan1.setTrashCanSpriteOpen();
 
-        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity);
         trashCan2.setTrashCanSpriteOpen();
 
-        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity) as TrashCan;
-        trashCan4 = Instantiate(trashCan4, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity);
+        trashCan4 = Instantiate(trashCan4, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity);
         trashCan3.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f);
         trashCan4.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f);
         trashCan3.GetComponent<Renderer>().sortingLayerName = "Behind";
@@ -265,14 +264,14 @@ public class ScreenSetup : MonoBehaviour
         GameManagerSingleton.instance.garbageTime = ConstVars.kGarabageTime3;
         GameManagerSingleton.instance.level = 3;
 
-        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan1 = Instantiate(trashCan1, new Vector3(ConstVars.klvl2Position1, yPos, 0), Quaternion.identity);
         trashCan1.setTrashCanSpriteOpen();
 
-        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan2 = Instantiate(trashCan2, new Vector3(ConstVars.klvl2Position2, yPos, 0), Quaternion.identity);
         trashCan2.setTrashCanSpriteOpen();
 
-        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity) as TrashCan;
-        trashCan4 = Instantiate(trashCan4, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity) as TrashCan;
+        trashCan3 = Instantiate(trashCan3, new Vector3(ConstVars.klvl2Position3, yPos, 0), Quaternion.identity);
+        trashCan4 = Instantiate(trashCan4, new Vector3(ConstVars.klvl2Position4, yPos, 0), Quaternion.identity);
         trashCan3.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f);
         trashCan4.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.4f, 0.4f);
         trashCan3.GetComponent<Renderer>().sortingLayerName = "Behind";
@@ -392,7 +391,7 @@ public class ScreenSetup : MonoBehaviour
         SoundManager.instance.PlayButtonSound();
         DestroyGameObjectWithTag("OptionsMenu");
         DestroyGameObjectWithTag("storeMenu");
-        GameObject giftScreenCanvas = Instantiate(giftScreen, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject giftScreenCanvas = Instantiate(giftScreen, new Vector3(0, 0, 0), Quaternion.identity);
     }
 
     public void optionsButtonPressed()
@@ -666,8 +665,7 @@ public class ScreenSetup : MonoBehaviour
                 trashCan2.frontDumpster.GetComponent<SpriteRenderer>().color = Color.white;
                 break;
             case 3:
-                GarbageItem garbageItem = GameManagerSingleton.instance.garbageItemsHolder[0];
-                garbageItem.setShadowColor(shadowColor);
+                GameManagerSingleton.instance.garbageItemsHolder[0].setShadowColor(shadowColor);
                 tutoText.text = LocalizationManager.instance.GetLocalizedValue("tuto_swipe_right2");
                 trashCan1.GetComponent<SpriteRenderer>().color = Color.white;
                 trashCan1.frontDumpster.GetComponent<SpriteRenderer>().color = Color.white;
@@ -678,8 +676,7 @@ public class ScreenSetup : MonoBehaviour
                 switchCans.GetComponent<SpriteRenderer>().color = Color.white;
                 break;
             case 4:
-                GarbageItem garbageItem2 = GameManagerSingleton.instance.garbageItemsHolder[0];
-                garbageItem2.setShadowColor(Color.white);
+                GameManagerSingleton.instance.garbageItemsHolder[0].setShadowColor(Color.white);
                 tutoText.text = LocalizationManager.instance.GetLocalizedValue("tuto_swipe_left2");
                 trashCan1.GetComponent<SpriteRenderer>().color = shadowColor;
                 trashCan1.frontDumpster.GetComponent<SpriteRenderer>().color = shadowColor;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests1
+public class GameFlowTests
 {
     static GameObject Obj(string name) => Engine.SceneObjects.LastOrDefault(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy);
     static int Pref(string key) => PlayerPrefs.GetInt(key);

@@ -11,7 +11,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests2
+public class CostumeAndServiceTests
 {
     static readonly Dictionary<string, string> En = JObject.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath,
         "localizedText_English.json")))["items"].ToDictionary(i => (string)i["key"], i => (string)i["value"]);
